@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
@@ -28,13 +27,14 @@ public class KGdPecabTests : IDisposable
         host.Abort();
     }
 
-    KGdPecab Conectar(string usuario = "ana")
+    KGdPecab Conectar(KGdPecab k = null)
     {
-        servidor.Set_Appserver("localhost", puerto.ToString());
+        k = k ?? servidor;
+        k.Set_Appserver("localhost", puerto.ToString());
         object salida;
         string error;
-        Assert.Equal(0, servidor.ProgramLogin(new object[] { usuario }, out salida, out error));
-        return servidor;
+        Assert.Equal(0, k.ProgramLogin(new object[] { "ana" }, out salida, out error));
+        return k;
     }
 
     [Fact]
@@ -131,16 +131,11 @@ public class KGdPecabTests : IDisposable
     [Fact]
     public void Reconnect_LogsInAgainAfterTheServerRestarts()
     {
-        KGdPecab registros = Conectar(), sql = new KGdPecab(), fecha = new KGdPecab();
+        KGdPecab registros = Conectar(), sql = Conectar(new KGdPecab()), fecha = Conectar(new KGdPecab());
         int errores, recibidos;
         object owner = null, parametros = DBNull.Value, salida;
         string error;
         registros.AS_ApplyUpdates("Cargos", new byte[] { 7 }, -1, out errores, ref owner);
-        foreach (KGdPecab k in new[] { sql, fecha })
-        {
-            k.Set_Appserver("localhost", puerto.ToString());
-            k.ProgramLogin(new object[] { "ana" }, out salida, out error);
-        }
         host.Abort();
         host = KGdPecabServicio.Abrir(puerto);
 
