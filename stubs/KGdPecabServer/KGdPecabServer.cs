@@ -35,8 +35,8 @@ namespace KGdPecabServer
 
         static void Main(string[] args)
         {
-            Abrir(int.Parse(args[0]));
-            Console.WriteLine("KGdPecabServer escuchando en net.tcp://localhost:" + args[0] + "/KGdPecabWCF");
+            ServiceHost host = Abrir(int.Parse(args[0]));
+            Console.WriteLine("KGdPecabServer escuchando en " + host.Description.Endpoints[0].Address);
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
