@@ -81,15 +81,11 @@ namespace KGdPecabBD
 
                 return vRes;
             }
-            catch (TimeoutException)
+            catch (TimeoutException tex)
             {
+                // Reconnects but does not resend: the server may already have applied the delta.
                 InicializaServer();
-                object vRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (vRes == null)
-                    return DBNull.Value;
-
-                return vRes;
+                throw new COMException(tex.GetType().FullName + Message);
             }
             catch (Exception x)
             {

@@ -131,7 +131,7 @@ public class KGdPecabTests : IDisposable
     [Fact]
     public void Reconnect_LogsInAgainAfterTheServerRestarts()
     {
-        KGdPecab registros = Conectar(), sql = Conectar(new KGdPecab()), fecha = Conectar(new KGdPecab());
+        KGdPecab registros = Conectar(), sql = Conectar(new KGdPecab()), fecha = Conectar(new KGdPecab()), cambios = Conectar(new KGdPecab());
         int errores, recibidos;
         object owner = null, parametros = DBNull.Value, salida;
         string error;
@@ -139,6 +139,7 @@ public class KGdPecabTests : IDisposable
         host.Abort();
         host = KGdPecabServicio.Abrir(puerto);
 
+        Assert.Throws<COMException>(() => cambios.AS_ApplyUpdates("Cargos", new byte[] { 8 }, -1, out errores, ref owner));
         Assert.Equal(new byte[] { 7 }, registros.AS_GetRecords("Cargos", -1, out recibidos, 0, "", ref parametros, ref owner));
         Assert.Equal(0, sql.EjecutarSQL(new object[] { "SELECT 2" }, out salida, out error));
         COMException ex = Assert.Throws<COMException>(() => fecha.BuscarFechaServidor());
