@@ -308,14 +308,14 @@ namespace KGdPecabBD
         }
 
         /// <summary>
-        /// Replaces the current channel. Each call builds a new wrapper, so any previous channel
-        /// stays with its old session.
+        /// Replaces the current channel. Each call builds a new wrapper and aborts any previous
+        /// channel, ending its old session.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            
+            if (com != null) ((IClientChannel)com).Abort();
             ServiceWrapper<ServicioFormularios.IKGdPecabWCF> wrapper = new ServiceWrapper<ServicioFormularios.IKGdPecabWCF>(valueA, valueB);
             com = wrapper.Channel;
         }
