@@ -42,8 +42,8 @@ namespace KGdPecabBD
         /// <summary>
         /// The connection arguments from the last Set_Appserver, kept for reconnects.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         #region MIDAS
 
@@ -299,7 +299,7 @@ namespace KGdPecabBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             // ProgramLogin returns 0 on a communication error or timeout, so a reconnect whose
             // login cannot reach the server does not throw here; the retried call that follows
             // then fails.
@@ -311,12 +311,12 @@ namespace KGdPecabBD
         /// Replaces the current channel. Each call builds a new wrapper and aborts any previous
         /// channel, ending its old session.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
             if (com != null) ((IClientChannel)com).Abort();
-            ServiceWrapper<ServicioFormularios.IKGdPecabWCF> wrapper = new ServiceWrapper<ServicioFormularios.IKGdPecabWCF>(valueA, valueB);
+            ServiceWrapper<ServicioFormularios.IKGdPecabWCF> wrapper = new ServiceWrapper<ServicioFormularios.IKGdPecabWCF>(pStServidor, pStPuerto);
             com = wrapper.Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -629,7 +629,7 @@ namespace KGdPecabBD
     [Guid("F6D810DD-0F7C-4D49-9DE3-C73F7567F5B4")]
     public interface IKGdPecab
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
