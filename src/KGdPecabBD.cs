@@ -316,8 +316,7 @@ namespace KGdPecabBD
             g_servidor = pStServidor;
             g_puerto = pStPuerto;
             if (com != null) ((IClientChannel)com).Abort();
-            ServiceWrapper<ServicioFormularios.IKGdPecabWCF> wrapper = new ServiceWrapper<ServicioFormularios.IKGdPecabWCF>(pStServidor, pStPuerto);
-            com = wrapper.Channel;
+            com = new ServiceWrapper<ServicioFormularios.IKGdPecabWCF>(pStServidor, pStPuerto).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {
@@ -411,8 +410,7 @@ namespace KGdPecabBD
         {
             try
             {
-                DateTime dSalida = com.BuscarFechaServidor();
-                return dSalida;
+                return com.BuscarFechaServidor();
 
             }
             catch (System.ServiceModel.FaultException ex)
@@ -497,8 +495,7 @@ namespace KGdPecabBD
             {
                 // Any non-array input is reported as a COMException naming InvalidCastException.
                 object[] objParam = (object[])pDataIN;
-                int iResult = com.GenerarRMT(objParam);
-                return iResult;
+                return com.GenerarRMT(objParam);
 
             }
             catch (System.ServiceModel.FaultException ex)
